@@ -112,7 +112,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
 
         if (item == ArrivalAnnounce)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_COP_01_BLACK_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_COP_01_BLACK_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             // Visible is flipped, not set to false; this closes the menu because selection happens
             // only while it is shown.
             mainMenu.Visible = !mainMenu.Visible;
@@ -126,7 +126,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == SuspectSpotted)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -138,7 +138,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == SuspectLost)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -150,7 +150,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == ClearAreaWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -162,7 +162,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == ClearAreaAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -174,7 +174,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == StopCarWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -186,7 +186,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == StopCarAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -198,7 +198,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == StopVehicleWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -210,7 +210,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == StopVehicleAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -222,7 +222,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == StopSuspectOnFoot)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -234,7 +234,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == RandomPursuitYelp)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -246,7 +246,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == ShotTyrePursuitYelp)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -258,7 +258,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == ShotsFiredPursuitYelp)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_COP_01_BLACK_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_COP_01_BLACK_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -270,7 +270,7 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
         }
         if (item == NoLoiteringAllowed)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)

@@ -124,7 +124,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
         {
             // Speech is played on the player's character with the given line and voice names. The
             // last argument is passed as 0.
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_COP_01_WHITE_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_COP_01_WHITE_MINI_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -140,7 +140,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == SuspectSpotted)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -154,7 +154,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == SuspectLost)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -168,7 +168,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == ClearAreaWarning)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -182,7 +182,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == ClearAreaAggressive)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -196,7 +196,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == StopCarWarning)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -210,7 +210,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == StopCarAggressive)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -224,7 +224,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == StopVehicleWarning)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -238,7 +238,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == StopVehicleAggressive)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -252,7 +252,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == StopSuspectOnFoot)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -266,7 +266,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == RandomPursuitYelp)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -280,7 +280,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == ShotTyrePursuitYelp)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -294,7 +294,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == ShotsFiredPursuitYelp)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 
@@ -308,7 +308,7 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
 
         if (item == NoLoiteringAllowed)
         {
-            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(GTA.Native.Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_COP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
 

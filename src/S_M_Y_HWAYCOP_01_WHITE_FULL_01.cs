@@ -117,7 +117,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == ArrivalAnnounce)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             // Selection only happens while the menu is shown, so flipping visibility here closes
             // it.
             mainMenu.Visible = !mainMenu.Visible;
@@ -138,7 +138,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == SuspectSpotted )
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -153,7 +153,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == SuspectLost)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -168,7 +168,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == ClearAreaWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -184,7 +184,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == ClearAreaAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -200,7 +200,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == StopCarWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -215,7 +215,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == StopCarAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -230,7 +230,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == StopVehicleWarning)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -246,7 +246,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == StopVehicleAggressive)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -262,7 +262,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == StopSuspectOnFoot)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -277,7 +277,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == RandomPursuitYelp )
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -292,7 +292,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == ShotTyrePursuitYelp)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -307,7 +307,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == ShotsFiredPursuitYelp)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -322,7 +322,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         if (item == NoLoiteringAllowed)
         {
-            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)

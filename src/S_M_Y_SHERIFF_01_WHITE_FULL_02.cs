@@ -116,7 +116,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
             {
                 // The speech name picks the line and the voice string picks the speaker's voice.
                 // SPEECH_PARAMS_FORCE_NORMAL is passed for every option.
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 // The menu is showing when an item is selected, so this flip hides it.
                 mainMenu.Visible = !mainMenu.Visible;
@@ -134,7 +134,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == ClearAreaAggressive)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -149,7 +149,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == StopCarWarning)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -164,7 +164,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == StopCarAggressive)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -179,7 +179,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == StopVehicleWarning)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -194,7 +194,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == StopVehicleAggressive)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -209,7 +209,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == StopSuspectOnFoot)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -224,7 +224,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == RandomPursuitYelp)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();
@@ -239,7 +239,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
         if (item == NoLoiteringAllowed)
             {
-                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_AND_CLONE_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+                Function.Call(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_SHERIFF_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
                 mainMenu.Visible = !mainMenu.Visible;
                 mainMenu.RefreshIndex();

@@ -87,15 +87,16 @@ public class MegaphoneTests
         Assert.Equal(1f, Game.TimeScale);
     }
 
-    [Theory]
-    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
-    public void SpeakALine_EveryItemSpeaksItsOwnLine_ClosesTheMenuAndRestoresTime(string script)
+    /// <summary>
+    /// Opens the menu in slow motion and chooses each item in turn; gives each item's text with
+    /// the speech natives its choice called.
+    /// </summary>
+    private static List<KeyValuePair<string, List<NativeCall>>> ChooseEachItem(Session session)
     {
-        Session session = InPoliceVehicle(script);
         int count = session.Step("key B").Split('\n').Count(l => l.StartsWith("[menu]   ") || l.StartsWith("[menu] > "));
         session.Step("key B");
         Assert.True(count >= 9);
-
+        List<KeyValuePair<string, List<NativeCall>>> spoken = new List<KeyValuePair<string, List<NativeCall>>>();
         for (int index = 0; index < count; index++)
         {
             string shown = session.Step("key B");
@@ -105,14 +106,48 @@ public class MegaphoneTests
             }
             string item = shown.Split('\n').Single(l => l.StartsWith("[menu] > ")).Substring("[menu] > ".Length).Trim();
 
-            string chosen = session.Step("key Enter");
-
-            List<NativeCall> speech = session.Calls.Where(c => c.Hash != Hash.SET_TIME_SCALE).ToList();
-            Assert.NotEmpty(speech);
-            Assert.All(speech, c => Assert.Equal(LineOfItem[item], c.Arguments[1].Value));
-            Assert.All(speech, c => Assert.IsType<Ped>(c.Arguments[0].Value));
-            Assert.DoesNotContain(Menu, chosen);
+            Assert.DoesNotContain(Menu, session.Step("key Enter"));
             Assert.Equal(1f, Game.TimeScale);
+            spoken.Add(new KeyValuePair<string, List<NativeCall>>(item, session.Calls.Where(c => c.Hash != Hash.SET_TIME_SCALE).ToList()));
+        }
+        return spoken;
+    }
+
+    [Theory]
+    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
+    public void SpeakALine_EveryItemSpeaksItsOwnLine_ClosesTheMenuAndRestoresTime(string script)
+    {
+        Hash[] expected = script == "USE_NO_FALLBACK" ? new[] { Hash._PLAY_AMBIENT_SPEECH1 }
+            : script.EndsWith("_FALLBACK") ? new[] { Hash._PLAY_AMBIENT_SPEECH1, Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE }
+            : null;
+
+        foreach (KeyValuePair<string, List<NativeCall>> choice in ChooseEachItem(InPoliceVehicle(script)))
+        {
+            Assert.NotEmpty(choice.Value);
+            Assert.All(choice.Value, c => Assert.IsType<Ped>(c.Arguments[0].Value));
+            Assert.All(choice.Value, c => Assert.Equal(LineOfItem[choice.Key], c.Arguments[1].Value));
+            if (expected != null)
+            {
+                Assert.Equal(expected, choice.Value.Select(c => c.Hash).ToArray());
+            }
+        }
+    }
+
+    [Theory]
+    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
+    public void VoiceNamedScripts_SpeakEveryLineThroughTheWithVoiceNative(string script)
+    {
+        if (script.EndsWith("FALLBACK"))
+        {
+            return;
+        }
+        foreach (KeyValuePair<string, List<NativeCall>> choice in ChooseEachItem(InPoliceVehicle(script)))
+        {
+            NativeCall call = Assert.Single(choice.Value);
+            Assert.Equal(Hash.PLAY_PED_AMBIENT_SPEECH_WITH_VOICE_NATIVE, call.Hash);
+            Assert.Equal(5, call.Arguments.Length);
+            Assert.StartsWith(script.Substring(0, "S_M_Y_COP_01".Length), (string)call.Arguments[2].Value);
+            Assert.Equal("SPEECH_PARAMS_FORCE_NORMAL", call.Arguments[3].Value);
         }
     }
 
