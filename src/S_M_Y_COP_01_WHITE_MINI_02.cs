@@ -357,6 +357,8 @@ public class S_M_Y_COP_01_WHITE_MINI_02 : Script
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
                     Function.Call(Hash.SET_TIME_SCALE, 1f);
+                    mainMenu.ControlDisablingEnabled = true;
+                    mainMenu.MouseControlsEnabled = true;
                     mainMenu.RefreshIndex();
                 }
                 else if (!toggle)
@@ -366,6 +368,8 @@ public class S_M_Y_COP_01_WHITE_MINI_02 : Script
                     // Game time runs at a quarter of normal speed while choosing, e.g. one real
                     // second passes as 0.25 game seconds.
                     Function.Call(Hash.SET_TIME_SCALE, 0.25f);
+                    mainMenu.ControlDisablingEnabled = true;
+                    mainMenu.MouseControlsEnabled = true;
                     mainMenu.RefreshIndex();
                 }
             }

@@ -224,6 +224,18 @@ public class MegaphoneTests
 
     [Theory]
     [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
+    public void OpenWithSlowmotion_AfterAPlainOpening_StillTakesControlsAndMouse(string script)
+    {
+        Session session = InPoliceVehicle(script);
+        session.Step("key Shift+B");
+        session.Step("key Shift+B");
+
+        Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
+        Assert.Equal(0.25f, Game.TimeScale);
+    }
+
+    [Theory]
+    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
     public void Hotkey_WithAnotherModifierOrOutsideAPoliceVehicle_DoesNothing(string script)
     {
         Session session = InPoliceVehicle(script);
