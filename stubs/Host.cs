@@ -12,7 +12,7 @@ namespace GTA
 {
     public sealed class ScriptHost
     {
-        public const string Commands = "key <Key> | key <Modifier>+<Key> | police | vehicle | foot | aim on | aim off | frame";
+        private const string Commands = "key <Key> | key <Modifier>+<Key> | police | vehicle | foot | aim on | aim off | frame";
 
         private readonly Script script;
         private int frame;
