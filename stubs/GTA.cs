@@ -69,6 +69,7 @@ namespace GTA
             KeyThisFrame = Keys.None;
             Player = new Player();
             TimeScale = 1f;
+            GTA.Native.Function.Calls.Clear();
         }
     }
 

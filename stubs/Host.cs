@@ -6,7 +6,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using GTA.Native;
 
 namespace GTA
 {
@@ -24,7 +23,6 @@ namespace GTA
         public ScriptHost(string scriptName, TextWriter output)
         {
             Game.Reset(output);
-            Function.Calls.Clear();
             Type type = FindScript(scriptName);
             if (type == null)
             {
