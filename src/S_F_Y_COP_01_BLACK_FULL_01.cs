@@ -219,13 +219,12 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
             }
         }
 
-        // Aiming restores speed and clears the flag but leaves the menu visible, so a later hotkey
-        // press toggles visibility from that state.
+        // Aiming restores speed but leaves the menu visible and the flag set, so a later hotkey
+        // press or leaving the vehicle still closes it.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = !toggle;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }      

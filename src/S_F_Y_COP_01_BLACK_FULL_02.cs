@@ -231,13 +231,13 @@ public class S_F_Y_COP_01_BLACK_FULL_02 : Script
                 break;
         }
 
-        // Aiming cancels slow motion but leaves the menu as it is.
+        // Aiming cancels slow motion but leaves the menu and the flag as they are, so the menu
+        // still closes as usual.
         switch (Game.Player.IsAiming)
         {
             case true:
                 if (toggle == true)
                 {
-                    toggle = false;
                     Function.Call(Hash.SET_TIME_SCALE, 1f);
                 }
                 break;

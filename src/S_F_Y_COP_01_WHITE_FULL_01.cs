@@ -236,12 +236,11 @@ public class S_F_Y_COP_01_WHITE_FULL_01 : Script
             }
         }
 
-        // Aiming restores normal speed but leaves the menu as it is.
+        // Aiming restores normal speed but leaves the menu and toggle as they are.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

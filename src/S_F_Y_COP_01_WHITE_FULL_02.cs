@@ -223,13 +223,12 @@
 				}
 			}
 			
-			// Aiming cancels slow motion and clears toggle but leaves the menu on screen, so the
-			// next open key press toggles Visible from that state.
+			// Aiming cancels slow motion but leaves the menu on screen and toggle set, so the
+			// next open key press still closes it.
 			if (GTA.Game.Player.IsAiming)
 			{
 				if(toggle)
 				{
-				toggle = false;
 				Function.Call(Hash.SET_TIME_SCALE, 1F);
 				}
 			}

@@ -284,14 +284,12 @@ public class S_M_Y_COP_01_BLACK_FULL_01 : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming restores normal speed but leaves the menu visible, so after this toggle is false
-        // while the menu may still be open. A later hotkey press then takes the opening branch and
-        // flips Visible off.
+        // Aiming restores normal speed but leaves the menu visible and toggle set, so a later
+        // hotkey press still takes the closing branch.
         if (Game.Player.IsAiming == true)
         {
             if (toggle == true)
             {
-                toggle = false;
                 GTA.Native.Function.Call(GTA.Native.Hash.SET_TIME_SCALE, 1f);
             }
         }

@@ -282,11 +282,10 @@ public class S_M_Y_COP_01_BLACK_FULL_02 : Script { //this is named after the ped
             }
         }
 
-        // Aiming only restores the time scale and clears toggle. The menu stays visible, so a
-        // later key press will flip it from that state.
+        // Aiming only restores the time scale. The menu stays visible and toggle stays set, so a
+        // later key press still closes it.
         if (Game.Player.IsAiming) { //Checks if the player is aiming and turns off slowmo to avoid error
             if (toggle) {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

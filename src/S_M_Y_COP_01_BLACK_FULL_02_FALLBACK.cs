@@ -312,14 +312,12 @@ public class S_M_Y_COP_01_BLACK_FULL_02_FALLBACK : Script
             }
         }
 
-        // Aiming restores normal speed and clears the flag but leaves the menu visible, so the
-        // next hotkey press flips visibility while the flag says closed and the two fall out of
-        // step.
+        // Aiming restores normal speed but leaves the menu visible and the flag set, so the next
+        // hotkey press still closes it.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

@@ -298,13 +298,12 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming restores normal time but leaves the menu open, so the player does not aim in slow
-        // motion.
+        // Aiming restores normal time but leaves the menu open and toggle set, so the player does
+        // not aim in slow motion and the menu still closes as usual.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

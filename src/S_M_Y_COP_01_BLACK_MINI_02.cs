@@ -277,11 +277,10 @@ public class S_M_Y_COP_01_BLACK_MINI_02 : GTA.Script
             GTA.Native.Function.Call(Hash.SET_TIME_SCALE, 1f);
             mainMenu.Visible = !mainMenu.Visible;
         }
-        // Aiming restores normal speed and clears toggle but leaves the menu visible. A later
-        // hotkey press then takes the toggle == false branch, which flips Visible again.
+        // Aiming restores normal speed but leaves the menu visible and toggle set. A later hotkey
+        // press then still takes the toggle == true branch, which closes the menu.
         if (Game.Player.IsAiming && toggle == true)
         {
-            toggle = false;
             GTA.Native.Function.Call(Hash.SET_TIME_SCALE, 1f);
         }
     }

@@ -267,12 +267,11 @@ public class S_M_Y_COP_01_BLACK_MINI_03 : Script
 				mainMenu.Visible = !mainMenu.Visible;
 			}
 		}
-		// Aiming restores normal speed but leaves the menu as it is.
+		// Aiming restores normal speed but leaves the menu and toggle as they are.
 		if(Game.Player.IsAiming)
 		{
 			if (toggle)
 			{
-				toggle = false;
 				Function.Call(Hash.SET_TIME_SCALE, 1.0f);
 			}
 		}

@@ -333,11 +333,11 @@ public class S_M_Y_COP_01_BLACK_MINI_04 : Script {
                 }
             }
         //==========[ No Slowmotion While Aiming ]==========//
+            // Aiming restores normal speed; the menu and toggle stay as they are.
             if (Game.Player.IsAiming)
             {
                 if (toggle)
                 {
-                    toggle = false;
                     Function.Call(Hash.SET_TIME_SCALE, 1f);
                 }
             }

@@ -332,11 +332,10 @@ public class S_M_Y_COP_01_WHITE_FULL_01 : Script
         // Reset time scale when player is aiming
         if (GTA.Game.Player.IsAiming)
         {
-            // Aiming restores normal speed but leaves the menu visible, and toggle is cleared so a
-            // later hotkey press counts as a fresh opening.
+            // Aiming restores normal speed but leaves the menu visible and toggle set, so a later
+            // hotkey press or leaving the vehicle still closes it.
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

@@ -309,13 +309,12 @@ public class S_M_Y_COP_01_WHITE_FULL_01_FALLBACK : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming cancels slow motion and clears toggle, but the menu's visibility is left
-        // unchanged here.
+        // Aiming cancels slow motion, but the menu's visibility and toggle are left unchanged
+        // here.
         if (Game.Player.IsAiming)
         {
             if (toggle == true)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

@@ -302,11 +302,10 @@ public class S_M_Y_COP_01_WHITE_FULL_02 : Script
          mainMenu.Visible = !mainMenu.Visible;
              }
          }
-         // Aiming restores normal speed and clears toggle but leaves the menu visible. A later
-         // hotkey press then sees toggle as false and takes the open branch.
+         // Aiming restores normal speed but leaves the menu visible and toggle set. A later
+         // hotkey press then still sees toggle as true and takes the close branch.
          if (Game.Player.IsAiming) {
             if ( (toggle) ) {
-         toggle = false;
          Function.Call(Hash.SET_TIME_SCALE, 1.00);
              }
          }

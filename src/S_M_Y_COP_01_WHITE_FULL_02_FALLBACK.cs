@@ -352,14 +352,12 @@ public class S_M_Y_COP_01_WHITE_FULL_02_FALLBACK : Script
             }
         }
 
-        // Aiming cancels slow motion but leaves the menu on screen; toggle is cleared, so the next
-        // hotkey press takes the "open" branch and flips Visible, which hides the already visible
-        // menu.
+        // Aiming cancels slow motion but leaves the menu on screen and toggle set, so the next
+        // hotkey press still takes the "close" branch.
         if (Game.Player.IsAiming)
         {
             if (toggle == true)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

@@ -349,10 +349,9 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
         // Disable slowmotion and revert back to normal speed when you aim a weapon (Good for users who likes to just smash the keys)
         if (Game.Player.IsAiming)
         {
-            // Aiming restores speed and clears toggle but leaves the menu's visibility as it is.
+            // Aiming restores speed but leaves the menu's visibility and toggle as they are.
             if (toggle)
             {
-                toggle = false;
                 Function.Call(GTA.Native.Hash.SET_TIME_SCALE, 1f); // Revert back to normal speed
             }
         }

@@ -327,15 +327,13 @@ public class S_M_Y_COP_01_WHITE_MINI_02 : Script
             }
         }
         
-        // Aiming restores normal speed but leaves the menu visible, and toggle becomes false, so
-        // the next hotkey press runs the opening branch and flips the still-open menu shut
-        // instead.
+        // Aiming restores normal speed but leaves the menu visible and toggle set, so the next
+        // hotkey press still runs the closing branch.
         if(Game.Player.IsAiming)
         {
             // DISABLE SLOWMOTION WHEN AIMING
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

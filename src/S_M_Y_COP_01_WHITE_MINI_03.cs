@@ -362,13 +362,12 @@ public class S_M_Y_COP_01_WHITE_MINI_03 : Script
             }
         }
 
-        // Aiming restores normal time but leaves the menu visible, so the player can aim at full
-        // speed without the menu closing.
+        // Aiming restores normal time but leaves the menu visible and toggle set, so the player
+        // can aim at full speed without the menu closing.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

@@ -303,12 +303,11 @@ public class S_M_Y_COP_01_WHITE_MINI_04 : GTA.Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        //Restore Normal Time When Player Is Aiming
+        //Restore Normal Time When Player Is Aiming; the menu and toggle stay as they are
         if (Game.Player.IsAiming == true)
         {
             if (toggle == true)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

@@ -360,14 +360,12 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01 : Script
             }
         }
 
-        // While aiming, only the time scale is restored and the menu stays as it is; toggle
-        // becomes false, so the next hotkey press takes the opening branch and flips visibility
-        // again.
+        // While aiming, only the time scale is restored and the menu and toggle stay as they
+        // are, so the next hotkey press still takes the closing branch.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

@@ -400,15 +400,12 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01_FALLBACK : Script
 			}
 		}
 		
-		// Aiming restores normal speed but leaves the menu visible and toggle cleared, so the next
-		// hotkey press in the vehicle takes the opening branch and flips the still visible menu
-		// closed.
+		// Aiming restores normal speed but leaves the menu visible and toggle set, so the next
+		// hotkey press in the vehicle still takes the closing branch.
 		if (Game.Player.IsAiming)
 		{
 			if (toggle)
 			{
-				toggle = false;
-				
 				GTA.Native.Function.Call(Hash.SET_TIME_SCALE, 1f); // Slowmotion Function
 			}
 		}

@@ -323,12 +323,11 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02 : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming ends slow motion and clears the flag but leaves the menu as it is.
+        // Aiming ends slow motion but leaves the menu and the flag as they are.
         if (Game.Player.IsAiming)
         {
             if (toggle == true)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

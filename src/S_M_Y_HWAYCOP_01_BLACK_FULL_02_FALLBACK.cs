@@ -384,13 +384,12 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
             }
         }
 
-        // Aiming restores normal speed and clears the flag but leaves the menu open. A later
-        // hotkey press will then try to open it again and flip it shut.
+        // Aiming restores normal speed but leaves the menu open and the flag set. A later hotkey
+        // press then still closes it.
         if(Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

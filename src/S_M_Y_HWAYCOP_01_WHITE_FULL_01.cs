@@ -362,13 +362,12 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
 
         }
 
-        // Aiming restores normal speed but leaves the menu visible. With the toggle cleared, the
-        // next hotkey press flips visibility again.
+        // Aiming restores normal speed but leaves the menu visible and the toggle set, so the
+        // next hotkey press still closes it.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
 

@@ -305,12 +305,11 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01_FALLBACK : Script
 				mainMenu.Visible = !mainMenu.Visible;
 			}
 		}
-		// Aiming restores normal speed but leaves the menu visible. Clearing toggle means the next
-		// hotkey press takes the open branch again, which flips Visible and so hides the menu.
+		// Aiming restores normal speed but leaves the menu visible and toggle set, so the next
+		// hotkey press still takes the close branch.
 		if (Game.Player.IsAiming) {
 			if (toggle)
 			{
-				toggle = false;
 				Function.Call(Hash.SET_TIME_SCALE, 1f);
 			}
 		} 

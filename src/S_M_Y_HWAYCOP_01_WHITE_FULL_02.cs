@@ -278,14 +278,12 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02 : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming restores normal speed and clears toggle but leaves the menu as it is, so a menu
-        // still showing after this is treated as closed by the next hotkey press, which will flip
-        // it to hidden.
+        // Aiming restores normal speed but leaves the menu and toggle as they are, so a menu
+        // still showing after this is still closed by the next hotkey press.
         if (Game.Player.IsAiming)
         {
             if (toggle == true)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

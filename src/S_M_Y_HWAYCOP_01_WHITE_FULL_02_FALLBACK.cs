@@ -430,13 +430,12 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 			}
 		}
 
-		// Aiming only restores normal speed and clears toggle; the menu stays visible, so the next
-		// hotkey press sees toggle false and flips the open menu shut while applying slow motion.
+		// Aiming only restores normal speed; the menu stays visible and toggle stays set, so the
+		// next hotkey press still closes the open menu.
 		if (Game.Player.IsAiming)
 		{
 			if (toggle == true)
 			{
-				toggle = false;
 				Function.Call(Hash.SET_TIME_SCALE, 1f);
 			}
 		}

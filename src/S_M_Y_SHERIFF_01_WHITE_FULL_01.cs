@@ -222,12 +222,11 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_01 : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming restores normal speed but leaves the menu visible.
+        // Aiming restores normal speed but leaves the menu visible and toggle set.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

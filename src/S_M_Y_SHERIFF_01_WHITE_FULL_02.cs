@@ -275,13 +275,12 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
             }
         }
 
-        // Aiming only restores normal speed and leaves the menu visible. Clearing toggle means the
-        // next hotkey press takes the opening branch.
+        // Aiming only restores normal speed and leaves the menu visible and toggle set, so the
+        // next hotkey press still takes the closing branch.
         if(Game.Player.IsAiming)
         {
             if(toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1.0f);
             }
         }

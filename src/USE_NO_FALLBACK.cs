@@ -331,13 +331,12 @@ public class USE_NO_FALLBACK : Script
                 mainMenu.Visible = !mainMenu.Visible;
             }
         }
-        // Aiming only restores normal speed and clears the flag; the menu stays visible, so a
-        // later hotkey press runs the opening branch and flips the still-open menu to hidden.
+        // Aiming only restores normal speed; the menu stays visible and the flag set, so a later
+        // hotkey press still runs the closing branch.
         if (Game.Player.IsAiming)
         {
             if (toggle)
             {
-                toggle = false;
                 Function.Call(Hash.SET_TIME_SCALE, 1f);
             }
         }

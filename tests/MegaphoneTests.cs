@@ -192,6 +192,13 @@ public class MegaphoneTests
         session.Step("key B");
         Assert.Contains(Menu, session.Step("aim on"));
         Assert.Equal(1f, Game.TimeScale);
+
+        // The menu left open by aiming still closes with the hotkey, or on leaving the vehicle.
+        Assert.DoesNotContain(Menu, session.Step("key B"));
+        Assert.Equal(1f, Game.TimeScale);
+        session.Step("key B");
+        session.Step("foot");
+        Assert.DoesNotContain(Menu, session.Step("frame"));
     }
 
     [Theory]
