@@ -236,7 +236,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         {
             // Only an exact modifier match opens the menu: the key plus another modifier, or a
             // different modifier than configured, does nothing. If both modifier settings are
-            // equal, this branch runs first and the next block toggles straight back.
+            // equal, only this branch runs.
             if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithSlowmotion)
             {
                 // The flag is set here whenever the menu opens, so pressing the same hotkey again
@@ -263,14 +263,15 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
                 }
             }
             // Opening this way leaves game controls and mouse enabled and never changes time
-            // scale, so the toggle flag here tracks only menu visibility.
-            if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // scale; closing this way restores speed in case the menu was opened in slow motion.
+            else if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = !toggle;
                     mainMenu.Visible = !mainMenu.Visible;
-                    
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -278,13 +278,15 @@ public class S_F_Y_COP_01_BLACK_FULL_02 : Script
                 }
 
                 // Both branches test the same key and differ only in the configured modifier
-                // state.
-                if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+                // state; if both modifiers are equal, only the branch above runs.
+                else if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
                 {
                     if (toggle == true)
                     {
                         toggle = false;
                         mainMenu.Visible = !mainMenu.Visible;
+                        Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                         mainMenu.ControlDisablingEnabled = false;
                         mainMenu.MouseControlsEnabled = false;
                         mainMenu.RefreshIndex();

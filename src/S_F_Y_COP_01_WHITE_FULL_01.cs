@@ -282,16 +282,17 @@ public class S_F_Y_COP_01_WHITE_FULL_01 : Script
                 }
             }
 
-            // Both checks run on the same key press; if the two modifier settings are equal, the
-            // first block opens the menu and this one closes it again in the same press.
-            if (e.KeyCode == FEMALE_COP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // If the two modifier settings are equal, only the first block runs.
+            else if (e.KeyCode == FEMALE_COP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
-                // This branch never changes the time scale, so closing from normal-speed mode
-                // keeps whatever scale is current.
+                // Opening here never changes the time scale; closing puts it back to normal speed
+                // in case the menu was opened in slow motion.
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -239,9 +239,8 @@
 			// The open keys are ignored unless the player is in a police vehicle.
 			if (GTA.Game.Player.Character.IsInPoliceVehicle)
 			{
-				// Keys.Modifiers must equal the configured modifier exactly, so with both
-				// modifiers left at Keys.None both branches match and the second press undoes the
-				// first, leaving the menu as it was.
+				// Keys.Modifiers must equal the configured modifier exactly; with both modifiers
+				// left at Keys.None only this first branch runs.
 				if (e.KeyCode == FEMALE_COP_01_WHITE_FULL_02 && e.Modifiers == OpenWithSlowmotion)
 				{
 					// toggle mirrors the open state only as long as every path that hides the menu
@@ -268,7 +267,7 @@
 					}
 				}
 				
-				if (e.KeyCode == FEMALE_COP_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+				else if (e.KeyCode == FEMALE_COP_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
 				{
 					// Opened this way the menu leaves game controls and mouse live, so driving
 					// continues while a line is chosen.
@@ -276,6 +275,8 @@
 					{
 						toggle=false;
 						mainMenu.Visible = !mainMenu.Visible;
+						Function.Call(Hash.SET_TIME_SCALE, 1F);
+
 						mainMenu.ControlDisablingEnabled = false;
 						mainMenu.MouseControlsEnabled = false;
 						mainMenu.RefreshIndex(); 

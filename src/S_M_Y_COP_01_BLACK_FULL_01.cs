@@ -300,9 +300,8 @@ public class S_M_Y_COP_01_BLACK_FULL_01 : Script
         if (Game.Player.Character.IsInPoliceVehicle == true)
         {
             // Both hotkeys share the same key and differ only by modifier. If the two modifier
-            // settings are equal, both branches run on one press and the second undoes the first's
-            // visibility flip. With both settings left at Keys.None, a bare key press matches the
-            // first branch only if no modifier is held.
+            // settings are equal, only the first branch runs. With both settings left at
+            // Keys.None, a bare key press matches the first branch only if no modifier is held.
             if (e.KeyCode == MALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithSlowmotion)
             {
                 // toggle tracks whether this script believes the menu is open and time is slowed.
@@ -330,14 +329,17 @@ public class S_M_Y_COP_01_BLACK_FULL_01 : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            // The no-slowmotion path also sets toggle, so closing paths elsewhere reset time scale
-            // to 1 even though it was never changed here. That call is harmless at normal speed.
-            if (e.KeyCode == MALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // The no-slowmotion path also sets toggle, so closing paths, this one included, reset
+            // time scale to 1 even though it was never changed here. That call is harmless at
+            // normal speed.
+            else if (e.KeyCode == MALE_COP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -297,8 +297,7 @@ public class S_M_Y_COP_01_BLACK_FULL_02 : Script { //this is named after the ped
 
             // The key must match together with the exact modifier set: e.Modifiers is compared
             // with ==, so Ctrl+Shift will not match a setting of Shift alone. If both modifier
-            // settings are equal, both blocks run on one press and the menu toggles twice, ending
-            // in its previous visibility.
+            // settings are equal, only this first block runs.
             if (e.KeyCode == MALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithSlowmotion) { //Opens the slowmo option
                 // Here toggle means the menu was opened through this handler. A second press
                 // closes the menu and restores normal speed.
@@ -322,13 +321,15 @@ public class S_M_Y_COP_01_BLACK_FULL_02 : Script { //this is named after the ped
                 }
             }
 
-            // Opening without slow motion still sets toggle, so the later paths that restore the
-            // time scale also run for this mode. Setting 1.0 when it is already 1.0 does nothing
-            // visible.
-            if (e.KeyCode == MALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion) { //Opens without slowmo option
+            // Opening without slow motion still sets toggle, so the paths that restore the time
+            // scale, this close included, also run for this mode. Setting 1.0 when it is already
+            // 1.0 does nothing visible.
+            else if (e.KeyCode == MALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion) { //Opens without slowmo option
                 if (toggle) {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     // Game controls stay enabled in this mode, so the player can keep driving
                     // while the menu is shown.
                     mainMenu.ControlDisablingEnabled = false;

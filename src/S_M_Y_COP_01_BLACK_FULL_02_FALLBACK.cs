@@ -327,8 +327,8 @@ public class S_M_Y_COP_01_BLACK_FULL_02_FALLBACK : Script
          if (Game.Player.Character.IsInPoliceVehicle)
              {
             // Both the slow-motion and plain hotkeys share this key and differ only by modifier,
-            // so they must be set to different modifiers; if both are equal, one press runs this
-            // branch and then the next one, toggling the menu twice.
+            // so they should be set to different modifiers; if both are equal, only this branch
+            // runs.
             if (e.KeyCode == MALE_COP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithSlowmotion)
                 {
                 // The flag tracks whether this script believes the menu was opened by a hotkey;
@@ -356,15 +356,17 @@ public class S_M_Y_COP_01_BLACK_FULL_02_FALLBACK : Script
                 }
             }
 
-            // This path never changes time scale, but the toggle flag is still set, so a later
-            // Escape, Backspace, aim or item select will write a 1.0 time scale even though none
-            // was slowed.
-            if (e.KeyCode == MALE_COP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+            // This path never slows time, but the toggle flag is still set, so its own close and a
+            // later Escape, Backspace, aim or item select write a 1.0 time scale, which also ends
+            // slow motion when the menu was opened with the other hotkey.
+            else if (e.KeyCode == MALE_COP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
                 {
                 if (toggle)
                 {
                 toggle = false;
                 mainMenu.Visible = !mainMenu.Visible;
+                Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                 mainMenu.ControlDisablingEnabled = false;
                 mainMenu.MouseControlsEnabled = false;
                 mainMenu.RefreshIndex();

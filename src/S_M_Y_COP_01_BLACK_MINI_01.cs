@@ -343,14 +343,17 @@ public class S_M_Y_COP_01_BLACK_MINI_01 : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            // Checked after the slow-motion branch, not with else, so if both modifier settings
-            // hold the same value one key press toggles twice and the menu ends where it started.
-            if (e.KeyCode == MALE_COP_01_BLACK_MINI_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // Checked with else after the slow-motion branch, so if both modifier settings hold
+            // the same value only the slow-motion branch runs. Closing here also restores normal
+            // speed, whichever branch opened the menu.
+            else if (e.KeyCode == MALE_COP_01_BLACK_MINI_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     // Without slow motion the menu leaves game controls and the mouse active, so
                     // the player can keep driving while it is shown.
                     mainMenu.ControlDisablingEnabled = false;

@@ -292,8 +292,8 @@ public class S_M_Y_COP_01_BLACK_MINI_02 : GTA.Script
         if (Game.Player.Character.IsInPoliceVehicle == true)
         {
             // e.Modifiers is compared to a whole Keys value. A setting of Keys.None matches the
-            // bare key with no modifier held. If both modifier settings are equal, both blocks run
-            // on one press, and the second undoes the first's toggle.
+            // bare key with no modifier held. If both modifier settings are equal, only the first
+            // block runs.
             if (e.KeyCode == MALE_COP_01_BLACK_MINI_02 && e.Modifiers == OpenWithSlowmotion)
             {
                 if (toggle == true)
@@ -317,12 +317,14 @@ public class S_M_Y_COP_01_BLACK_MINI_02 : GTA.Script
                     mainMenu.RefreshIndex();
                 }
             }
-            if (e.KeyCode == MALE_COP_01_BLACK_MINI_02 && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == MALE_COP_01_BLACK_MINI_02 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    GTA.Native.Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     // With control disabling and mouse controls off, the player can keep driving
                     // at full speed while the menu is open.
                     mainMenu.ControlDisablingEnabled = false;

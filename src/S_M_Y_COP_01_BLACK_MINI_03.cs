@@ -281,8 +281,7 @@ public class S_M_Y_COP_01_BLACK_MINI_03 : Script
 		if (Game.Player.Character.IsInPoliceVehicle)
 		{
 		    // The modifier must match exactly, so with both settings at Keys.None the bare key
-		    // opens the menu in slow motion, and the same press also satisfies the check below if
-		    // OpenWithoutSlowmotion is also None, toggling twice in one key press.
+		    // opens the menu in slow motion, and the check below is then skipped.
 		    if (e.KeyCode == MALE_COP_01_BLACK_MINI_03 && e.Modifiers == OpenWithSlowmotion)
 		    {
 		        // The same key both opens and closes the menu; toggle decides which, and closing
@@ -308,14 +307,16 @@ public class S_M_Y_COP_01_BLACK_MINI_03 : Script
 		            mainMenu.RefreshIndex();
 		        }
 		    }
-		    // With OpenWithoutSlowmotion, toggle is flipped but the time scale is never touched,
-		    // so it stays at normal speed; toggle only records that the menu was opened from here.
-		    if (e.KeyCode == MALE_COP_01_BLACK_MINI_03 && e.Modifiers == OpenWithoutSlowmotion)
+		    // With OpenWithoutSlowmotion, opening flips toggle but never slows time; closing here
+		    // restores a time scale of 1.0 in case the menu was opened in slow motion.
+		    else if (e.KeyCode == MALE_COP_01_BLACK_MINI_03 && e.Modifiers == OpenWithoutSlowmotion)
 		    {
 		        if (toggle)
 		        {
 		            toggle = false;
 		            mainMenu.Visible = !mainMenu.Visible;
+		            Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
 		            // Opening without slow motion keeps the game's controls and mouse active, so
 		            // the player can keep driving with the menu up.
 		            mainMenu.ControlDisablingEnabled = false;

@@ -383,12 +383,14 @@ public class S_M_Y_COP_01_BLACK_MINI_04 : Script {
                         }
                	    }
                 //==========[ MODMENU AGGRESSIVE ]==========//
-                    if (e.KeyCode == MALE_COP_01_BLACK_MINI_04 && e.Modifiers == OpenWithoutSlowmotion)
+                    else if (e.KeyCode == MALE_COP_01_BLACK_MINI_04 && e.Modifiers == OpenWithoutSlowmotion)
                     {
                         if  (toggle)
                         {
                         toggle = false;
                         mainMenu.Visible = !mainMenu.Visible;
+                        Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                         mainMenu.ControlDisablingEnabled = false;
                         mainMenu.MouseControlsEnabled = false;
                         mainMenu.RefreshIndex();

@@ -375,14 +375,17 @@ public class S_M_Y_COP_01_WHITE_FULL_01 : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            // This branch also sets toggle, so the later resets to 1.0 are harmless here because
-            // the time scale was never changed.
-            if (e.KeyCode == MALE_COP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // This branch also sets toggle, so the resets to 1.0 are harmless here because the
+            // time scale was never changed; its own close resets it too, for a menu opened in slow
+            // motion. With both modifiers equal only the branch above runs.
+            else if (e.KeyCode == MALE_COP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     // Control disabling and mouse controls are off here so driving input keeps
                     // working while the menu is open in real time.
                     mainMenu.ControlDisablingEnabled = false;

@@ -354,14 +354,18 @@ public class S_M_Y_COP_01_WHITE_FULL_01_FALLBACK : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            if(e.KeyCode == MALE_COP_01_WHITE_FULL_01_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+            // With both modifier settings equal, only the branch above runs.
+            else if(e.KeyCode == MALE_COP_01_WHITE_FULL_01_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
-                    // Controls stay enabled and the time scale is never changed in this mode, so
+                    // Closing restores normal speed in case the menu was opened in slow motion.
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+                    // Controls stay enabled and the time scale is never lowered in this mode, so
                     // the player keeps driving at full speed with the menu open.
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -345,10 +345,12 @@ public class S_M_Y_COP_01_WHITE_FULL_02 : Script
 			    }
         }
 		 // NON SLOMO MODE
-		if ( (e.KeyCode == MALE_COP_01_WHITE_FULL_02 ) &&  (e.Modifiers == OpenWithoutSlowmotion )  ) {
+		else if ( (e.KeyCode == MALE_COP_01_WHITE_FULL_02 ) &&  (e.Modifiers == OpenWithoutSlowmotion )  ) {
 		  if ( (toggle) ) {
 			 toggle = false;
 			 mainMenu.Visible = !mainMenu.Visible;
+			 Function.Call(Hash.SET_TIME_SCALE, 1.00);
+
 			 mainMenu.ControlDisablingEnabled = false;
          	 mainMenu.MouseControlsEnabled = false;
 			 mainMenu.RefreshIndex();

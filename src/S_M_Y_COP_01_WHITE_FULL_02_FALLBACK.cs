@@ -368,8 +368,7 @@ public class S_M_Y_COP_01_WHITE_FULL_02_FALLBACK : Script
         if (Game.Player.Character.IsInPoliceVehicle)
         {
             // Modifiers must equal this key exactly, so with both modifier settings at Keys.None
-            // (the default) the bare hotkey matches here and in the next branch too; the two
-            // branches then each flip toggle and Visible in the same key press.
+            // (the default) the bare hotkey matches here and the next branch is skipped.
             if (e.KeyCode == MALE_COP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithSlowmotion)
             {
                 if (toggle == true)
@@ -400,15 +399,17 @@ public class S_M_Y_COP_01_WHITE_FULL_02_FALLBACK : Script
                 }
             }
 
-            // Same hotkey as the slow-motion branch but leaves time scale untouched. It still sets
-            // toggle, so the on-foot, aiming, Escape and Backspace handlers will also write time
-            // scale 1.0 when closing this menu.
-            if (e.KeyCode == MALE_COP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+            // Same hotkey as the slow-motion branch but opens without slowing time. It still sets
+            // toggle, so its own close and the on-foot, aiming, Escape and Backspace handlers will
+            // also write time scale 1.0 when closing this menu.
+            else if (e.KeyCode == MALE_COP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     // The no-slow-motion mode keeps game controls live so the player can keep
                     // driving with the menu open.
                     mainMenu.ControlDisablingEnabled = false;

@@ -395,12 +395,14 @@ public class S_M_Y_COP_01_WHITE_MINI_01 : Script
             }
 
             // Opening police megaphone without slowmotion
-            if (e.KeyCode == MALE_COP_01_WHITE_MINI_01 && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == MALE_COP_01_WHITE_MINI_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(GTA.Native.Hash.SET_TIME_SCALE, 1f); // Revert back to normal speed
+
                     // In this mode game controls stay active, so the vehicle can still be driven
                     // with the menu open, and the mouse does not drive the menu.
                     mainMenu.ControlDisablingEnabled = false;

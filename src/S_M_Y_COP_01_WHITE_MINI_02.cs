@@ -346,8 +346,7 @@ public class S_M_Y_COP_01_WHITE_MINI_02 : Script
         {
             // The hotkey opens the slow-motion menu only when the held modifiers exactly equal
             // OpenWithSlowmotion; e.g. Ctrl+Shift with the key set to Control will not match. If
-            // both modifier settings hold the same value, both branches run on one press, so the
-            // menu flips twice and ends where it started.
+            // both modifier settings hold the same value, only this branch runs.
             if (e.KeyCode == MALE_COP_01_WHITE_MINI_02 && e.Modifiers == OpenWithSlowmotion)
             {
                 if (toggle)
@@ -373,14 +372,16 @@ public class S_M_Y_COP_01_WHITE_MINI_02 : Script
             }
 
             // This path shares toggle with the slow-motion path, so toggle means "menu was opened
-            // by a hotkey", not "time is slowed". Closing through here never resets the time
-            // scale, so it relies on time still being at normal speed.
-            if (e.KeyCode == MALE_COP_01_WHITE_MINI_02 && e.Modifiers == OpenWithoutSlowmotion)
+            // by a hotkey", not "time is slowed". Closing through here resets the time scale too,
+            // since the menu may have been opened in slow motion.
+            else if (e.KeyCode == MALE_COP_01_WHITE_MINI_02 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     // Game controls stay active while this menu is open, so the player can keep
                     // driving in real time while choosing a line.
                     mainMenu.ControlDisablingEnabled = false;

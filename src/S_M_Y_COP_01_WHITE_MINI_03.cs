@@ -407,14 +407,15 @@ public class S_M_Y_COP_01_WHITE_MINI_03 : Script
             }
 
             // When OpenWithSlowmotion and OpenWithoutSlowmotion are set to the same modifiers,
-            // both blocks run on one key press and the second flips toggle and Visible straight
-            // back, so the two settings should differ.
-            if (e.KeyCode == MALE_COP_01_WHITE_MINI_03 && e.Modifiers == OpenWithoutSlowmotion)
+            // only the block above runs, so the two settings should differ.
+            else if (e.KeyCode == MALE_COP_01_WHITE_MINI_03 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -318,8 +318,7 @@ public class S_M_Y_COP_01_WHITE_MINI_04 : GTA.Script
         {
             // e.Modifiers is compared for exact equality, so the configured modifier must be the
             // whole modifier set held (None means no modifier at all). The two modifier settings
-            // must differ. If they match, one press runs both blocks: the first opens the menu and
-            // the second closes it again.
+            // should differ. If they match, only the first block runs.
             if (e.KeyCode == MALE_COP_01_WHITE_MINI_04 && e.Modifiers == OpenWithSlowmotion)
             {
                 // toggle stands for "menu opened by this script". Because every open and close
@@ -348,14 +347,16 @@ public class S_M_Y_COP_01_WHITE_MINI_04 : GTA.Script
                     mainMenu.RefreshIndex();
                 }
             }
-            if (e.KeyCode == MALE_COP_01_WHITE_MINI_04 && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == MALE_COP_01_WHITE_MINI_04 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
-                    // This mode never changes the time scale. Later resets to 1.0 when toggle
-                    // clears therefore have no visible effect.
+                    // This mode never lowers the time scale. Resets to 1.0 when toggle clears
+                    // therefore only matter for a menu opened in slow motion.
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

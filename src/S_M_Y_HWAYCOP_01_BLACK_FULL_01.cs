@@ -377,8 +377,7 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01 : Script
         {
             // The key must match exactly and the held modifiers must equal the configured modifier
             // key in full, so Shift+Ctrl does not match a setting of Shift alone. If both modifier
-            // settings are equal, the second check below undoes this one within the same key
-            // press.
+            // settings are equal, the second check below is skipped.
             if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01 && e.Modifiers == OpenWithSlowmotion)
             {
                 // toggle tracks whether this script opened the menu and whether slow motion may be
@@ -408,14 +407,16 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01 : Script
                 }
             }
 
-            if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
-                // Because this path never changes the time scale, closing here would leave slow
-                // motion running if the menu had been opened with the slow-motion key.
+                // This path never slows time, but closing here restores it in case the menu had
+                // been opened with the slow-motion key.
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
 
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;

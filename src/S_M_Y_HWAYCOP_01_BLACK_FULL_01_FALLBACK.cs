@@ -418,8 +418,7 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01_FALLBACK : Script
 		if (Game.Player.Character.IsInPoliceVehicle)
 		{ 
 			// The hotkey matches only when the held modifiers equal OpenWithSlowmotion exactly;
-			// with both modifiers set to Keys.None, the two branches below both match a single
-			// press, so the menu toggles twice and ends where it started.
+			// with both modifiers set to Keys.None, only this first branch runs.
 			if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01_FALLBACK && e.Modifiers == OpenWithSlowmotion)
 			{
 				if (toggle)
@@ -455,9 +454,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01_FALLBACK : Script
 				}
 			}
 			
-			// Runs after the slow-motion branch on the same key press, so its toggle check sees
-			// the state that branch just wrote rather than the state at the start of the press.
-			if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+			// Runs only when the slow-motion branch did not match the same key press.
+			else if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_01_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
 			{
 				if (toggle)
 				{
@@ -465,6 +463,9 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_01_FALLBACK : Script
 					
 					mainMenu.Visible = !mainMenu.Visible;
 					
+					GTA.Native.Function.Call(Hash.SET_TIME_SCALE, 1f); // Slowmotion Function
+					
+
 			        // Without slow motion the menu leaves game controls and mouse active, so the
 			        // player keeps driving while choosing.
 			        mainMenu.ControlDisablingEnabled = false;

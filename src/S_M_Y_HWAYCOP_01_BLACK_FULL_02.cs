@@ -368,14 +368,17 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02 : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            // Same toggle without touching the time scale. Game controls and mouse input stay as
-            // the game has them, so the player can keep driving while choosing.
-            if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+            // Same toggle without slowing time; closing restores it in case the menu was opened in
+            // slow motion. Game controls and mouse input stay as the game has them, so the player
+            // can keep driving while choosing.
+            else if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

@@ -404,8 +404,7 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
         if(Game.Player.Character.IsInPoliceVehicle)
         {
             // Modifiers must match exactly, so Ctrl+Shift+key does not match a Ctrl setting. If
-            // both modifier settings hold the same value, one press runs this branch and the next
-            // one, and the second undoes the first.
+            // both modifier settings hold the same value, one press runs only this branch.
             if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithSlowmotion)
             {
                 // The toggle flag means "menu opened by the hotkey", not just "slow motion on". It
@@ -433,14 +432,17 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
                 }
             }
 
-            // This path shares the toggle flag with the slow-motion path but never changes the
-            // time scale. Closing paths that reset the scale to 1 are therefore harmless here.
-            if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+            // This path shares the toggle flag with the slow-motion path but never slows time.
+            // Closing paths that reset the scale to 1, this one included, are therefore harmless
+            // here.
+            else if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     // With control disabling and mouse controls off, the player can keep driving
                     // while the menu is shown.
                     mainMenu.ControlDisablingEnabled = false;

@@ -384,7 +384,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
         {
 
             // The modifiers must match exactly. Both values default to Keys.None, so with an empty
-            // settings file the hotkey alone satisfies this test and the one below.
+            // settings file the hotkey alone satisfies this test, and the one below is skipped.
             if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_01 && e.Modifiers == OpenWithSlowmotion)
             {
                 // The toggle records that the menu was opened by the hotkey. Each press flips it
@@ -418,15 +418,17 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
             }
 
 
-            // This runs after the slow-motion branch on the same key press, so it sees the toggle
-            // value that branch has just written. If the two modifier settings are equal, both
-            // branches act on one press.
-            if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            // This runs only when the slow-motion branch did not match, so if the two modifier
+            // settings are equal, only that branch acts on a press. Closing here also restores
+            // normal speed, whichever branch opened the menu.
+            else if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled= false;
                     mainMenu.RefreshIndex();

@@ -344,14 +344,17 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01_FALLBACK : Script
 				mainMenu.RefreshIndex();
 			}
 		}
-		if (Game.Player.Character.IsInPoliceVehicle)
+		// Checked only when the slow-motion combination did not match the same press.
+		else if (Game.Player.Character.IsInPoliceVehicle)
 		if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_01_FALLBACK && e.Modifiers == OpenWithoutSlowmotion) {
-			// This branch never changes the time scale, but it still sets toggle. Later resets
+			// This branch never slows time, but it still sets toggle. Resets, this close included,
 			// then write a time scale of 1, which has no effect on a game already at normal speed.
 			if (toggle)
 			{
 				toggle = false;
 				mainMenu.Visible = !mainMenu.Visible;
+				Function.Call(Hash.SET_TIME_SCALE, 1f);
+
 				mainMenu.ControlDisablingEnabled = false;
 				mainMenu.MouseControlsEnabled = false;
 				mainMenu.RefreshIndex();

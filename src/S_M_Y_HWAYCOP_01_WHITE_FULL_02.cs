@@ -322,17 +322,18 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02 : Script
             }
             // The modifier check is an exact match on all held modifiers, so this branch and the
             // slow-motion one are told apart only by which modifier the settings assign; if both
-            // settings hold the same value, one key press runs both branches and the second undoes
-            // the first.
-            if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+            // settings hold the same value, a key press runs only the slow-motion branch.
+            else if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
             {
-                // This branch never touches the time scale, yet it still sets toggle, so the close
-                // paths elsewhere reset time to 1.0 even though it was never slowed, which leaves
-                // time unchanged.
+                // This branch never slows time, yet it still sets toggle, so the close paths,
+                // this one included, reset time to 1.0 even though it was never slowed, which
+                // leaves time unchanged.
                 if (toggle == true)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

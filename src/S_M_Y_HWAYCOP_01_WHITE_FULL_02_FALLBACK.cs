@@ -450,7 +450,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		{
 			// Opening needs the exact modifier set: e.Modifiers must equal the configured value,
 			// so Ctrl+Shift never matches a Ctrl setting. If both modifier settings are equal,
-			// both branches run on one press and the second toggles the menu straight back.
+			// only this branch runs on a press.
 			if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithSlowmotion)
 			{
 				if (toggle == true)
@@ -477,15 +477,17 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 				}
 			}
 
-			// This path never touches the time scale, yet it still sets toggle, so later closes
-			// through Escape, Back, selection or going on foot will reset the time scale to 1 even
-			// though it was never lowered.
-			if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+			// This path never lowers the time scale, yet it still sets toggle, so closes through
+			// this hotkey, Escape, Back, selection or going on foot will reset the time scale to 1
+			// even though it was never lowered.
+			else if (e.KeyCode == MALE_HWAYCOP_01_WHITE_FULL_02_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
 			{
 				if (toggle == true)
 				{
 					toggle = false;
 					mainMenu.Visible = !mainMenu.Visible;
+					Function.Call(Hash.SET_TIME_SCALE, 1f);
+
 					mainMenu.ControlDisablingEnabled = false;
 					mainMenu.MouseControlsEnabled = false;
 					mainMenu.RefreshIndex();

@@ -237,8 +237,8 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_01 : Script
         if (Game.Player.Character.IsInPoliceVehicle)
         {
             // The same key serves both modes; only the held modifier (from the settings file)
-            // decides whether slow motion is applied. If both modifier settings are equal, both
-            // blocks run on one press and the second flips the menu back.
+            // decides whether slow motion is applied. If both modifier settings are equal, only
+            // the first block runs on a press.
             if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_01 && e.Modifiers == OpenWithSlowmotion)
             {
                 if (toggle)
@@ -263,12 +263,14 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_01 : Script
                     mainMenu.RefreshIndex();
                 }
             }
-            if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_01 && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();

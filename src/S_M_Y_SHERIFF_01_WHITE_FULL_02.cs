@@ -295,8 +295,8 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
         if (Game.Player.Character.IsInPoliceVehicle)
         {
 
-            // Both hotkey checks run on the same key press and share toggle. The slow-motion
-            // branch runs first.
+            // Both hotkey checks share toggle. The slow-motion branch runs first, and the other
+            // only when it did not match.
             if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_02 && e.Modifiers == OpenWithSlowmotion)
             {
 
@@ -328,9 +328,10 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
                  }
             }
 
-            // This branch never changes the time scale. It also turns off control disabling and
-            // mouse controls, so the player keeps driving while the menu is open.
-            if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+            // This branch never slows time, though closing here restores it for a menu opened in
+            // slow motion. It also turns off control disabling and mouse controls, so the player
+            // keeps driving while the menu is open.
+            else if (e.KeyCode == MALE_SHERIFF_01_WHITE_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
             {
 
                 if (toggle)
@@ -338,6 +339,8 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 
                     toggle = false;
                     mainMenu.Visible = !mainMenu.Visible;
+
+                    Function.Call(Hash.SET_TIME_SCALE, 1.0f);
 
                     mainMenu.ControlDisablingEnabled = false;
                     mainMenu.MouseControlsEnabled = false;

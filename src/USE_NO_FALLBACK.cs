@@ -349,8 +349,7 @@ public class USE_NO_FALLBACK : Script
         {
 
             // Both open branches match on the same key and differ only by exact modifier; if both
-            // modifier settings hold the same value, both branches run on one press and the second
-            // toggles the menu straight back.
+            // modifier settings hold the same value, only the first branch runs on a press.
             if (e.KeyCode == USE_NO_VOICE_FALLBACK && e.Modifiers == OpenWithSlowmotion)
             {
                 if (toggle)
@@ -383,13 +382,15 @@ public class USE_NO_FALLBACK : Script
                 }
             }
 
-            if (e.KeyCode == USE_NO_VOICE_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
+            else if (e.KeyCode == USE_NO_VOICE_FALLBACK && e.Modifiers == OpenWithoutSlowmotion)
             {
                 if (toggle)
                 {
                     toggle = false;
 
                     mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
 
                     // Without slow motion game controls stay live, letting the player keep driving
                     // with the menu open.

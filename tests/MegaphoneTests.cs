@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -68,6 +69,22 @@ public class MegaphoneTests
     public void OpenWithSlowmotion_TakesControlsAtQuarterSpeed_AndTheSamePressCloses(string script)
     {
         Session session = InPoliceVehicle(script);
+
+        Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
+        Assert.Equal(0.25f, Game.TimeScale);
+        Assert.DoesNotContain(Menu, session.Step("key B"));
+        Assert.Equal(1f, Game.TimeScale);
+    }
+
+    [Theory]
+    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
+    public void OpenWithSlowmotion_WithBothModifiersUnset_OpensAndTheSamePressCloses(string script)
+    {
+        string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "scripts", "PoliceMegaphoneVariety")).FullName;
+        string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scripts", "PoliceMegaphoneVariety", "PoliceMegaphoneVariety.ini");
+        File.WriteAllLines(Path.Combine(directory, "PoliceMegaphoneVariety.ini"), File.ReadAllLines(shipped).Where(l => !l.StartsWith("OpenWith")));
+        Session session = new Session(script, Path.Combine(directory, "..", ".."));
+        session.Step("police");
 
         Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
         Assert.Equal(0.25f, Game.TimeScale);
@@ -209,6 +226,7 @@ public class MegaphoneTests
         string[][] closePaths =
         {
             new[] { "key B" },
+            new[] { "key Shift+B" },
             new[] { "key Enter" },
             new[] { "key Escape" },
             new[] { "key Back" },
