@@ -35,11 +35,24 @@ public class MegaphoneTests
         { "No Loitering Allowed", "NO_LOITERING_MEGAPHONE" }
     };
 
-    private static Session InPoliceVehicle(string script)
+    private static Session InPoliceVehicle(string script, string directory = null)
     {
-        Session session = new Session(script);
+        Session session = new Session(script, directory);
         session.Step("police");
         return session;
+    }
+
+    /// <summary>
+    /// A working directory whose settings file is the shipped one without its modifier entries, so
+    /// both modifiers are None.
+    /// </summary>
+    private static string WithBothModifiersUnset()
+    {
+        string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string settings = Directory.CreateDirectory(Path.Combine(directory, "scripts", "PoliceMegaphoneVariety")).FullName;
+        string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scripts", "PoliceMegaphoneVariety", "PoliceMegaphoneVariety.ini");
+        File.WriteAllLines(Path.Combine(settings, "PoliceMegaphoneVariety.ini"), File.ReadAllLines(shipped).Where(l => !l.StartsWith("OpenWith")));
+        return directory;
     }
 
     [Theory]
@@ -68,28 +81,17 @@ public class MegaphoneTests
     [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
     public void OpenWithSlowmotion_TakesControlsAtQuarterSpeed_AndTheSamePressCloses(string script)
     {
-        Session session = InPoliceVehicle(script);
+        // With the shipped settings, and with both modifiers equal, where the slow-motion branch
+        // alone must take the press.
+        foreach (string directory in new[] { null, WithBothModifiersUnset() })
+        {
+            Session session = InPoliceVehicle(script, directory);
 
-        Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
-        Assert.Equal(0.25f, Game.TimeScale);
-        Assert.DoesNotContain(Menu, session.Step("key B"));
-        Assert.Equal(1f, Game.TimeScale);
-    }
-
-    [Theory]
-    [MemberData(nameof(Session.AllScripts), MemberType = typeof(Session))]
-    public void OpenWithSlowmotion_WithBothModifiersUnset_OpensAndTheSamePressCloses(string script)
-    {
-        string directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "scripts", "PoliceMegaphoneVariety")).FullName;
-        string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scripts", "PoliceMegaphoneVariety", "PoliceMegaphoneVariety.ini");
-        File.WriteAllLines(Path.Combine(directory, "PoliceMegaphoneVariety.ini"), File.ReadAllLines(shipped).Where(l => !l.StartsWith("OpenWith")));
-        Session session = new Session(script, Path.Combine(directory, "..", ".."));
-        session.Step("police");
-
-        Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
-        Assert.Equal(0.25f, Game.TimeScale);
-        Assert.DoesNotContain(Menu, session.Step("key B"));
-        Assert.Equal(1f, Game.TimeScale);
+            Assert.Contains(Menu + " (controls taken, mouse on)", session.Step("key B"));
+            Assert.Equal(0.25f, Game.TimeScale);
+            Assert.DoesNotContain(Menu, session.Step("key B"));
+            Assert.Equal(1f, Game.TimeScale);
+        }
     }
 
     [Theory]
