@@ -89,7 +89,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
             // Each entry speaks with the same voice name and speech params and differs only in the
             // context string; adding an entry means adding an item in Setup and a matching block
             // here.
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character , "CLEAR_AREA_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character , "CLEAR_AREA_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             // Selecting always flips visibility, which closes the menu since it had to be visible
             // for the selection.
             mainMenu.Visible = !mainMenu.Visible;
@@ -105,7 +105,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == ClearAreaAggressive)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -117,7 +117,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == StopCarWarning)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -129,7 +129,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == StopCarAggressive)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -141,7 +141,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == StopVehicleWarning)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -153,7 +153,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == StopVehicleAggressive)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -165,7 +165,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == StopSuspectOnFoot)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -177,7 +177,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         }
         if (item == RandomPursuitYelp)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)
@@ -190,7 +190,7 @@ public class S_F_Y_COP_01_BLACK_FULL_01 : Script
         
         if (item == NoLoiteringAllowed)
         {
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_F_Y_COP_01_BLACK_FULL_01", "SPEECH_PARAMS_FORCE_NORMAL", 0);
             mainMenu.Visible = !mainMenu.Visible;
             mainMenu.RefreshIndex();
             if (toggle)

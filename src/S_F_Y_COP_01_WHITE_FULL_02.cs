@@ -84,7 +84,7 @@
 			{
 				// The native is called with the player character, the speech line name, the voice
 				// name and a speech parameter, so every item here uses the same voice.
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				// Selecting a line closes the menu by flipping Visible, then drops slow motion if
 				// it was on, so one pick always returns to normal speed.
 				mainMenu.Visible = !mainMenu.Visible;
@@ -99,7 +99,7 @@
 
 			if(item==ClearAreaAggressive)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -112,7 +112,7 @@
 
 			if(item==StopCarWarning)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -125,7 +125,7 @@
 			
 			if(item==StopCarAggressive)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -138,7 +138,7 @@
 
 			if(item==StopVehicleWarning)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -151,7 +151,7 @@
 			
 			if(item==StopVehicleAggressive)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -164,7 +164,7 @@
 			
 			if(item==StopSuspectOnFoot)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -177,7 +177,7 @@
 
 			if(item==RandomPursuitYelp)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)
@@ -190,7 +190,7 @@
 			
 			if(item==NoLoiteringAllowed)
 			{
-				Function.Call((Hash)3829013244756636440, GTA.Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+				Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, GTA.Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_F_Y_COP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 				mainMenu.Visible = !mainMenu.Visible;
 				mainMenu.RefreshIndex();
 				if(toggle)

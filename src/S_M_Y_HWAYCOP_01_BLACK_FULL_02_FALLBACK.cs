@@ -106,11 +106,10 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
     {
         if (item == ArrivalAnnounce)
         {
-            // Two speech natives, called by hash, both get the same line name. The second one also
-            // names the voice, so the patrol officer's voice is used whatever the character model
-            // is.
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            // Two speech natives both get the same line name. The second one also names the voice,
+            // so the patrol officer's voice is used whatever the character model is.
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             // An item can only be chosen while the menu is visible, so this flip always closes it.
             mainMenu.Visible = !mainMenu.Visible;
@@ -130,8 +129,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == SuspectSpotted)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -148,8 +147,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == SuspectLost)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -166,8 +165,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == ClearAreaWarning)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -184,8 +183,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == ClearAreaAggressive)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -202,8 +201,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == StopCarWarning)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -220,8 +219,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == StopCarAggressive)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -238,8 +237,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == StopVehicleWarning)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -256,8 +255,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == StopVehicleAggressive)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -273,8 +272,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
         }
         if (item == StopSuspectOnFoot)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -291,8 +290,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == RandomPursuitYelp)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -309,8 +308,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == ShotTyrePursuitYelp)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -327,8 +326,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == ShotsFiredPursuitYelp)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
@@ -345,8 +344,8 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02_FALLBACK : Script
 
         if (item == NoLoiteringAllowed)
         {
-            Function.Call((Hash)0x8E04FEDD28D42462, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
-            Function.Call((Hash)0x3523634255FC3318, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+            Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_BLACK_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
             mainMenu.Visible = !mainMenu.Visible;
 
