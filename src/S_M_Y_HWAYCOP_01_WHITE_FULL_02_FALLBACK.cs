@@ -150,11 +150,11 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// Main menu item actions
 		if (item == ArrivalAnnounce)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 			// Both speech calls are made for every line, first with the character's own voice and
 			// then with the named voice; an item with only one of them would behave differently
 			// from the rest.
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "COP_ARRIVAL_ANNOUNCE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			// Toggling visibility closes the menu after any selection, since it is open whenever
@@ -175,8 +175,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == SuspectSpotted)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SPOT_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -193,8 +193,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == SuspectLost)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "LOST_SUSPECT_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -212,8 +212,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// ------------------------- //
 		if (item == ClearAreaWarning)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CLEAR_AREA_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -230,8 +230,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == ClearAreaAggressive)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CLEAR_AREA_PANIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -248,8 +248,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// ------------------------- //
 		if (item == StopCarWarning)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -266,8 +266,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == StopCarAggressive)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_CAR_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -285,8 +285,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// ------------------------- //
 		if (item == StopVehicleWarning)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -303,8 +303,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == StopVehicleAggressive)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_VEHICLE_GENERIC_WARNING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -321,8 +321,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == StopSuspectOnFoot)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "STOP_ON_FOOT_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -340,8 +340,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// ------------------------- //
 		if (item == RandomPursuitYelp)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "CHASE_VEHICLE_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -358,8 +358,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == ShotTyrePursuitYelp)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SHOT_TYRE_CHOPPER_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -376,8 +376,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 
 		if (item == ShotsFiredPursuitYelp)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "SHOT_AT_HELI_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
@@ -395,8 +395,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 		// ------------------------- //
 		if (item == NoLoiteringAllowed)
 		{
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, new InputArgument[] { Game.Player.Character, "NO_LOITERING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
-			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, new InputArgument[] { Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0 });
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH1, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "SPEECH_PARAMS_FORCE_NORMAL", 0);
+			Function.Call(Hash._PLAY_AMBIENT_SPEECH_WITH_VOICE, Game.Player.Character, "NO_LOITERING_MEGAPHONE", "S_M_Y_HWAYCOP_01_WHITE_FULL_02", "SPEECH_PARAMS_FORCE_NORMAL", 0);
 
 
 			mainMenu.Visible = !mainMenu.Visible;
