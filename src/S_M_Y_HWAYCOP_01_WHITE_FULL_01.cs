@@ -493,11 +493,9 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_01 : Script
     {
         try
         {
-            ScriptSettings SettingsFile;
-
             // The path is relative to the game's working directory. Any key missing from the file
             // falls back to Keys.None.
-            SettingsFile = ScriptSettings.Load(@".\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini");
+            ScriptSettings SettingsFile = ScriptSettings.Load(@".\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini");
 
             MALE_HWAYCOP_01_WHITE_FULL_01 = SettingsFile.GetValue<Keys>("OpenPoliceMegaphoneMenu", "MALE_HWAYCOP_01_WHITE_FULL_01", Keys.None);
             OpenWithSlowmotion = SettingsFile.GetValue<Keys>("OpenWithModifierKey", "OpenWithSlowmotion", Keys.None);

@@ -56,10 +56,8 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02_FALLBACK : Script
 	{
 		try
 		{
-			ScriptSettings Settings;
 			// Relative to the game's working directory, not to this script's file.
-			string path = @".\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini";
-			Settings = ScriptSettings.Load(path);
+			ScriptSettings Settings = ScriptSettings.Load(@".\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini");
 
 			// Keys.None is the fallback for each setting, so a missing or unreadable entry leaves
 			// that hotkey unset. With a None modifier, the matching path opens only on the bare

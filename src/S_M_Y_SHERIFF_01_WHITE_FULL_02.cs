@@ -412,7 +412,7 @@ public class S_M_Y_SHERIFF_01_WHITE_FULL_02 : GTA.Script
 		{
 		    // The path is relative to the game's working directory. On any exception the message
 		    // is shown and all three keys stay Keys.None.
-		    var settings = ScriptSettings.Load("."+@"\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini");
+		    var settings = ScriptSettings.Load(@".\scripts\PoliceMegaphoneVariety\PoliceMegaphoneVariety.ini");
             // Keys.None is the fallback when the entry is missing. The main key is compared
             // against e.KeyCode and the modifiers against e.Modifiers.
             MALE_SHERIFF_01_WHITE_FULL_02 = settings.GetValue<Keys>("OpenPoliceMegaphoneMenu", "MALE_SHERIFF_01_WHITE_FULL_02", Keys.None);
