@@ -85,7 +85,7 @@ public class S_M_Y_COP_01_BLACK_FULL_01 : Script
         // Resets the highlighted item after all items are added so the cursor starts on the first
         // entry.
         this.mainMenu.RefreshIndex();
-        this.mainMenu.OnItemSelect += new ItemSelectEvent(this.OnMainMenuItemSelect);
+        this.mainMenu.OnItemSelect += this.OnMainMenuItemSelect;
 
         // Customize menu
         this.mainMenu.ResetCursorOnOpen = true;

@@ -54,7 +54,7 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02 : Script
 
     public S_M_Y_HWAYCOP_01_BLACK_FULL_02()
     {
-        UI.Notify($"PoliceMegaphoneVariety SUCCESSFULLY LOADED");
+        UI.Notify("PoliceMegaphoneVariety SUCCESSFULLY LOADED");
 
         // Settings are loaded before the menu is built, and both happen before the handlers are
         // attached, so the first tick or key press already has keys and a menu.
@@ -419,7 +419,7 @@ public class S_M_Y_HWAYCOP_01_BLACK_FULL_02 : Script
             // after the menu closes does not also show it.
             if (e.KeyCode == MALE_HWAYCOP_01_BLACK_FULL_02 && !modMenuPool.IsAnyMenuOpen())
             {
-                UI.Notify($"GET IN A POLICE VEHICLE TO USE THE MEGAPHONE");
+                UI.Notify("GET IN A POLICE VEHICLE TO USE THE MEGAPHONE");
             }
         }
     }

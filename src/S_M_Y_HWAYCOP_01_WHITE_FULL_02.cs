@@ -310,7 +310,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02 : Script
                     mainMenu.MouseControlsEnabled = true;
                     mainMenu.RefreshIndex();
                 }
-                else if (!(toggle == true))
+                else if (toggle == false)
                 {
                     toggle = true;
                     mainMenu.Visible = !mainMenu.Visible;
@@ -338,7 +338,7 @@ public class S_M_Y_HWAYCOP_01_WHITE_FULL_02 : Script
                     mainMenu.MouseControlsEnabled = false;
                     mainMenu.RefreshIndex();
                 }
-                else if (!(toggle == true))
+                else if (toggle == false)
                 {
                     toggle = true;
                     mainMenu.Visible = !mainMenu.Visible;
