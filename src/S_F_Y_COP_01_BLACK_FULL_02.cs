@@ -217,30 +217,26 @@ public class S_F_Y_COP_01_BLACK_FULL_02 : Script
 
         // Leaving the vehicle while the menu is open closes it and restores normal speed, since
         // the hotkey only works inside a police vehicle.
-        switch (Game.Player.Character.IsOnFoot)
+        if (Game.Player.Character.IsOnFoot)
         {
-            case true:
-                if (toggle == true)
-                {
-                    toggle = false;
-                    Function.Call(Hash.SET_TIME_SCALE, 1f);
-                    // Flipping is only correct because the flag being true means the menu is
-                    // currently shown.
-                    mainMenu.Visible = !mainMenu.Visible;
-                }
-                break;
+            if (toggle == true)
+            {
+                toggle = false;
+                Function.Call(Hash.SET_TIME_SCALE, 1f);
+                // Flipping is only correct because the flag being true means the menu is
+                // currently shown.
+                mainMenu.Visible = !mainMenu.Visible;
+            }
         }
 
         // Aiming cancels slow motion but leaves the menu and the flag as they are, so the menu
         // still closes as usual.
-        switch (Game.Player.IsAiming)
+        if (Game.Player.IsAiming)
         {
-            case true:
-                if (toggle == true)
-                {
-                    Function.Call(Hash.SET_TIME_SCALE, 1f);
-                }
-                break;
+            if (toggle == true)
+            {
+                Function.Call(Hash.SET_TIME_SCALE, 1f);
+            }
         }
     }
 
@@ -248,61 +244,59 @@ public class S_F_Y_COP_01_BLACK_FULL_02 : Script
     {
         #region MEGAPHONE MENU KEYDOWN
 
-        switch (Game.Player.Character.IsInPoliceVehicle)
+        if (Game.Player.Character.IsInPoliceVehicle)
         {
-            case true:
-                // Modifiers is compared for exact equality, so extra held modifiers stop either
-                // branch from matching.
-                if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithSlowmotion)
+            // Modifiers is compared for exact equality, so extra held modifiers stop either
+            // branch from matching.
+            if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithSlowmotion)
+            {
+                if (toggle == true)
                 {
-                    if (toggle == true)
-                    {
-                        toggle = false;
-                        mainMenu.Visible = !mainMenu.Visible;
-                        Function.Call(Hash.SET_TIME_SCALE, 1f);
-                        mainMenu.ControlDisablingEnabled = true;
-                        mainMenu.MouseControlsEnabled = true;
-                        mainMenu.RefreshIndex();
-                    }
-                    else if (toggle == false)
-                    {
-                        toggle = true;
-                        mainMenu.Visible = !mainMenu.Visible;
-                        // 0.25 runs the game at a quarter of normal speed while the menu is open;
-                        // every close path sets it back to 1.
-                        Function.Call(Hash.SET_TIME_SCALE, 0.25f);
-                        mainMenu.ControlDisablingEnabled = true;
-                        mainMenu.MouseControlsEnabled = true;
-                        mainMenu.RefreshIndex();
-                    }
+                    toggle = false;
+                    mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+                    mainMenu.ControlDisablingEnabled = true;
+                    mainMenu.MouseControlsEnabled = true;
+                    mainMenu.RefreshIndex();
                 }
-
-                // Both branches test the same key and differ only in the configured modifier
-                // state; if both modifiers are equal, only the branch above runs.
-                else if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+                else if (toggle == false)
                 {
-                    if (toggle == true)
-                    {
-                        toggle = false;
-                        mainMenu.Visible = !mainMenu.Visible;
-                        Function.Call(Hash.SET_TIME_SCALE, 1f);
-
-                        mainMenu.ControlDisablingEnabled = false;
-                        mainMenu.MouseControlsEnabled = false;
-                        mainMenu.RefreshIndex();
-                    }
-                    else if (toggle == false)
-                    {
-                        // The flag is set here too, so later close paths reset time scale to 1
-                        // even when none was changed, which does no harm.
-                        toggle = true;
-                        mainMenu.Visible = !mainMenu.Visible;
-                        mainMenu.ControlDisablingEnabled = false;
-                        mainMenu.MouseControlsEnabled = false;
-                        mainMenu.RefreshIndex();
-                    }
+                    toggle = true;
+                    mainMenu.Visible = !mainMenu.Visible;
+                    // 0.25 runs the game at a quarter of normal speed while the menu is open;
+                    // every close path sets it back to 1.
+                    Function.Call(Hash.SET_TIME_SCALE, 0.25f);
+                    mainMenu.ControlDisablingEnabled = true;
+                    mainMenu.MouseControlsEnabled = true;
+                    mainMenu.RefreshIndex();
                 }
-                break;
+            }
+
+            // Both branches test the same key and differ only in the configured modifier
+            // state; if both modifiers are equal, only the branch above runs.
+            else if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && e.Modifiers == OpenWithoutSlowmotion)
+            {
+                if (toggle == true)
+                {
+                    toggle = false;
+                    mainMenu.Visible = !mainMenu.Visible;
+                    Function.Call(Hash.SET_TIME_SCALE, 1f);
+
+                    mainMenu.ControlDisablingEnabled = false;
+                    mainMenu.MouseControlsEnabled = false;
+                    mainMenu.RefreshIndex();
+                }
+                else if (toggle == false)
+                {
+                    // The flag is set here too, so later close paths reset time scale to 1
+                    // even when none was changed, which does no harm.
+                    toggle = true;
+                    mainMenu.Visible = !mainMenu.Visible;
+                    mainMenu.ControlDisablingEnabled = false;
+                    mainMenu.MouseControlsEnabled = false;
+                    mainMenu.RefreshIndex();
+                }
+            }
         }
 
         // Escape and Backspace reset the flag and time scale so slow motion does not persist when
@@ -327,16 +321,14 @@ public class S_F_Y_COP_01_BLACK_FULL_02 : Script
             }
         }
 
-        switch (Game.Player.Character.IsOnFoot)
+        if (Game.Player.Character.IsOnFoot)
         {
-            case true:
-                // The hint appears only when no menu is open, so pressing the key while a menu is
-                // shown does not notify.
-                if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && (modMenuPool.IsAnyMenuOpen()) == false)
-                {
-                    UI.Notify("GET IN A POLICE VEHICLE TO USE THE MEGAPHONE");
-                }
-                break;
+            // The hint appears only when no menu is open, so pressing the key while a menu is
+            // shown does not notify.
+            if (e.KeyCode == FEMALE_COP_01_BLACK_FULL_02 && (modMenuPool.IsAnyMenuOpen()) == false)
+            {
+                UI.Notify("GET IN A POLICE VEHICLE TO USE THE MEGAPHONE");
+            }
         }
 
         #endregion
